@@ -708,7 +708,7 @@ namespace TRTools
                 if (txtCT.Text == lstZMTime.Items[0].ToString())
                 {
                     FY(FYData);
-
+                    lstZMTime.Items.RemoveAt(0);
                 }
             }
         }

@@ -122,6 +122,7 @@ namespace TRTools.Tests
             Click("CmdStart");
             PumpPast(queued);
             Assert.InRange(DateTime.Parse(C("txtCT").Text), queued, DateTime.Now);
+            Assert.Empty(List("lstZMTime").Items);
             string sent = Assert.Single(Sent());
             Assert.StartsWith("sent c=2 to (3|4): t1=0 t2=5 t3=0 t4=0 t5=0 t6=1 t7=0 ", sent);
         }
