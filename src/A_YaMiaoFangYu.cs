@@ -615,11 +615,11 @@ namespace TRTools
         {
             // Taken before the post, so the offset counts from when the preview was asked for.
             DateTime CT = DateTime.Now;
-            string DES = ParentA.PostData(lstZM.Items[0].ToString(), WebURL + "a2b.php");
-            Match m = RegFY.Match(DES);
+            string page = ParentA.PostData(lstZM.Items[0].ToString(), WebURL + "a2b.php");
+            Match m = RegFY.Match(page);
             string FYtime = m.Groups[2].Value;
 
-            m = RegSJ.Match(DES);
+            m = RegSJ.Match(page);
             string SJtime = m.Groups[1].Value;
 
 
@@ -631,20 +631,20 @@ namespace TRTools
             ss = SJtime.Split(':');
             // Only the date of now plus travel time is used. FYtime carries no date, so this puts
             // an arrival after midnight on the next day.
-            DateTime AS = DateTime.Now;
-            AS = AS.AddHours(double.Parse(ss[0]));
-            AS = AS.AddMinutes(double.Parse(ss[1]));
-            DateTime XS = AS.AddSeconds(double.Parse(ss[2]));
+            DateTime arrival = DateTime.Now;
+            arrival = arrival.AddHours(double.Parse(ss[0]));
+            arrival = arrival.AddMinutes(double.Parse(ss[1]));
+            arrival = arrival.AddSeconds(double.Parse(ss[2]));
 
-            DateTime WFT = DateTime.Parse(txtDestTime.Text);
-            DateTime Xc = DateTime.Parse(XS.ToString("yyyy-MM-dd ") + FYtime);
+            DateTime wanted = DateTime.Parse(txtDestTime.Text);
+            DateTime previewed = DateTime.Parse(arrival.ToString("yyyy-MM-dd ") + FYtime);
             // No send time is queued unless the wanted arrival is later.
-            if (WFT > Xc)
+            if (wanted > previewed)
             {
-                CT += (WFT - Xc);
+                CT += (wanted - previewed);
                 lstZMTime.Items.Add(CT.ToString("yyyy-MM-dd HH:mm:ss"));
                 // Kept so FY can read the hidden id and a fields from this page.
-                FYData = DES;
+                FYData = page;
                 return true;
             }
             else
@@ -661,18 +661,18 @@ namespace TRTools
         /// A hidden field that is not found is posted empty. Unit counts are reread from the boxes,
         /// so edits made after Add change what is sent.
         /// </summary>
-        void FY(string REQ)
+        void FY(string page)
         {
             string id = "";
             string a = "";
-            if (RegID.IsMatch(REQ))
+            if (RegID.IsMatch(page))
             {
-                Match m = RegID.Match(REQ);
+                Match m = RegID.Match(page);
                 id = m.Groups[1].Value;
             }
-            if (RegA.IsMatch(REQ))
+            if (RegA.IsMatch(page))
             {
-                Match m = RegA.Match(REQ);
+                Match m = RegA.Match(page);
                 a = m.Groups[1].Value;
             }
 
